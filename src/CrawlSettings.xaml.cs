@@ -48,9 +48,7 @@ namespace content_counter
             }
             catch (Exception)
             {
-                // This message names the concurrent task count even though it reports a failure to
-                // parse the delay.
-                errorsToDisplay.Add("Please enter a valid number for number of concurrent crawl tasks ro run");
+                errorsToDisplay.Add("Please enter a valid number for the delay between requests");
                 new ShowErrors(this, errorsToDisplay);
                 return;
             }

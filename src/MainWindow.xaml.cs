@@ -23,7 +23,7 @@ namespace content_counter
     public partial class MainWindow : MetroWindow
     {
         /// <summary>
-        /// Read by Logger; it is never assigned from tokenSource2, so it keeps its default value.
+        /// Read by Logger to stop label updates after a cancel; set from tokenSource2 at each start.
         /// </summary>
         public CancellationToken ct;
         public CancellationTokenSource  tokenSource2 = new CancellationTokenSource();
@@ -169,9 +169,14 @@ namespace content_counter
 
             // reset the counter
             PagesCrawledCounter = 0;
+            DataHolder.PagesCrawledOk = 0;
+            DataHolder.TotalWordsFound = 0;
+            DataHolder.TotalParagraphsFound = 0;
+            DataHolder.AvergeWordsPerPage = 0;
 
             // new cancellation source for this run
             tokenSource2 = new CancellationTokenSource();
+            ct = tokenSource2.Token;
             // Filled in by the Uri parse below; every queued URL carries this host.
             string host = "";
 
@@ -249,8 +254,7 @@ namespace content_counter
                     // start the task up
                     Task T = Task.Factory.StartNew(() =>
                     {
-                        // Retries are counted per worker and never reset, so a worker can leave
-                        // early after six empty reads spread across the run.
+                        // Retries count this worker's empty reads in a row; taking a URL resets them.
                         int retries = 0;
 
                         // crawl unless told otherwise
@@ -283,6 +287,7 @@ namespace content_counter
                                     // seconds, before the worker exits.
                                     URLObject = UrlsToCrawl.First();
                                     UrlsToCrawl.RemoveAt(0);
+                                    retries = 0;
                                 }
                                 catch (Exception)
                                 {
@@ -303,10 +308,9 @@ namespace content_counter
                             // visit this page
                             URlCheckResult = Checker.PerformCheckOnURL(URLObject, this);
 
-                            // This increment is not locked, so two workers can read the same value
-                            // and the IDs may repeat or skip.
-                            PagesCrawledCounter++;
-                            URlCheckResult.URLID = PagesCrawledCounter;
+                            // The id is taken once, atomically, for the result and its grid row.
+                            int URLID = Interlocked.Increment(ref PagesCrawledCounter);
+                            URlCheckResult.URLID = URLID;
 
                             // if there are new URLS itereate them and add as needed
                             if (URlCheckResult.NewListOFURLSToCheck != null)
@@ -318,13 +322,13 @@ namespace content_counter
                                     string URL = item.destinationURL;
                                     if (URL.EndsWith("/"))
                                         URL = URL.Substring(0, URL.Length - 1);
-                                    // Contains and Add are two separate steps, so two workers can
-                                    // both miss the URL and queue it twice.
-                                    if (!URlsWeKnownAbout.Contains(URL))
+                                    // The test, the add and the queueing share one lock, so a URL is
+                                    // queued once.
+                                    lock (UrlsToCrawl)
                                     {
-                                        URlsWeKnownAbout.Add(URL);
-                                        lock (UrlsToCrawl)
+                                        if (!URlsWeKnownAbout.Contains(URL))
                                         {
+                                            URlsWeKnownAbout.Add(URL);
                                             UrlsToCrawl.Add(new URLsToCheckObject
                                             {
                                                 URLAddress = URL,
@@ -344,7 +348,7 @@ namespace content_counter
                                 // word count
                                 DataGridPageResult DataGridPageResult = new DataGridPageResult()
                                 {
-                                    PageId = this.PagesCrawledCounter,
+                                    PageId = URLID,
                                     URLAddress = URLObject.URLAddress,
                                     WordsFound = URlCheckResult.ContentCheckResults.Words
                                 };
@@ -441,8 +445,7 @@ namespace content_counter
                     {
                         // generate a time
                         TimeSpan WorkingTime = DateTime.UtcNow - WhenStarted;
-                        // Hours wrap at 24 because TimeSpan.Hours drops whole days.
-                        string Hours = WorkingTime.Hours.ToString();
+                        string Hours = ((int)WorkingTime.TotalHours).ToString();
                         string Mins = WorkingTime.Minutes.ToString();
                         string Seconds = WorkingTime.Seconds.ToString();
 
@@ -532,22 +535,20 @@ namespace content_counter
                 return;
             }
 
-            // Only the header is quoted; URLs are written raw, so a URL containing a comma splits
-            // into extra columns.
+            // The URL is quoted as the header is, with a quote inside doubled.
             string csvItem = "\"ID\",\"Page URL\",\"Word Count\"\r\n";
             // Rows are written in grid order, newest first.
             foreach (DataGridPageResult item in ResultsGrid.Items)
             {
                 csvItem += item.PageId.ToString() + "," +
-                    item.URLAddress + "," + item.WordsFound.ToString() + "\r\n";
+                    "\"" + item.URLAddress.Replace("\"", "\"\"") + "\"," + item.WordsFound.ToString() + "\r\n";
             }
 
             Microsoft.Win32.SaveFileDialog dlg =
                 new Microsoft.Win32.SaveFileDialog();
             dlg.FileName = "Results"; // Default file name
             dlg.DefaultExt = ".csv"; // Default file extension
-            // The filter pattern is "*csv" with no dot, so any name ending in csv matches.
-            dlg.Filter = "Comma Separated Values (.csv)|*csv"; // Filter files by extension
+            dlg.Filter = "Comma Separated Values (.csv)|*.csv"; // Filter files by extension
 
             if (dlg.ShowDialog() == true)
                 System.IO.File.WriteAllText(dlg.FileName, csvItem);
