@@ -260,6 +260,11 @@ namespace content_counter
                         // crawl unless told otherwise
                         while (true)
                         {
+                            // After an empty read the worker waits here, outside the queue lock,
+                            // so busy workers can still queue the links they find.
+                            if (retries > 0)
+                                Thread.Sleep(500);
+
                             // if user wants to stop then stop
                             if (tokenSource2.IsCancellationRequested)
                             {
@@ -294,7 +299,6 @@ namespace content_counter
                                     if (retries < 6)
                                     {
                                         retries++;
-                                        Thread.Sleep(500);
                                         continue;
                                     }
                                     // no items left
