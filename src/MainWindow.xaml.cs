@@ -177,6 +177,9 @@ namespace content_counter
             // new cancellation source for this run
             tokenSource2 = new CancellationTokenSource();
             ct = tokenSource2.Token;
+            // The run's tasks read this token, not the field that the next start replaces, so a
+            // stopped run's workers stop even when a new run has started.
+            CancellationToken runToken = ct;
             // Filled in by the Uri parse below; every queued URL carries this host.
             string host = "";
 
@@ -266,7 +269,7 @@ namespace content_counter
                                 Thread.Sleep(500);
 
                             // if user wants to stop then stop
-                            if (tokenSource2.IsCancellationRequested)
+                            if (runToken.IsCancellationRequested)
                             {
                                 Logger.AddToActivityLog("Tasks stopped by user.");
                                 GUIManager.EnableGUIForRun();
@@ -399,7 +402,7 @@ namespace content_counter
                     }
 
                     // user has requested a stop so end the tasks
-                    if (tokenSource2.IsCancellationRequested)
+                    if (runToken.IsCancellationRequested)
                         IsEnd = true;
 
                     // EndOfCheck = true will kill the loop
@@ -407,7 +410,7 @@ namespace content_counter
                 }
 
                 // notify of a halt
-                if (tokenSource2.IsCancellationRequested == true)
+                if (runToken.IsCancellationRequested == true)
                     Logger.AddToActivityLog("Task stopped by user.");
                 else
                     Logger.AddToActivityLog("Search complete.");
@@ -430,7 +433,7 @@ namespace content_counter
                     Thread.Sleep(500);
 
                     // stop on request
-                    if (tokenSource2.IsCancellationRequested == true)
+                    if (runToken.IsCancellationRequested == true)
                     {
                         Logger.AddToActivityLog("Tasks stopped by user.");
                         return;
