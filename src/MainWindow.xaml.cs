@@ -23,10 +23,10 @@ namespace content_counter
     public partial class MainWindow : MetroWindow
     {
         /// <summary>
-        /// Read by Logger to stop label updates after a cancel; set from tokenSource2 at each start.
+        /// Read by Logger to stop label updates after a cancel; set from tokenSource at each start.
         /// </summary>
         public CancellationToken ct;
-        public CancellationTokenSource  tokenSource2 = new CancellationTokenSource();
+        public CancellationTokenSource  tokenSource = new CancellationTokenSource();
 
         public bool EndOfCheck = false;
         public bool EndOfSecondaryCheck = false;
@@ -129,7 +129,7 @@ namespace content_counter
             // Turned off after the stop message so that later messages from the workers are
             // dropped.
             Logger.LoggerOn = false;
-            this.tokenSource2.Cancel();
+            this.tokenSource.Cancel();
             GUIManager.EnableGUIForRun();
         }
  
@@ -175,8 +175,8 @@ namespace content_counter
             DataHolder.AvergeWordsPerPage = 0;
 
             // new cancellation source for this run
-            tokenSource2 = new CancellationTokenSource();
-            ct = tokenSource2.Token;
+            tokenSource = new CancellationTokenSource();
+            ct = tokenSource.Token;
             // The run's tasks read this token, not the field that the next start replaces, so a
             // stopped run's workers stop even when a new run has started.
             CancellationToken runToken = ct;
@@ -418,7 +418,7 @@ namespace content_counter
                 // reset GUI
                 GUIManager.EnableGUIForRun();
 
-            }), tokenSource2.Token);
+            }), tokenSource.Token);
 
             // used to manage the GUI element of counter duration
             Task.Run(new Action(() =>
@@ -475,7 +475,7 @@ namespace content_counter
                     }));
                 }
 
-            }), tokenSource2.Token);
+            }), tokenSource.Token);
         }
 
         /// <summary>
@@ -487,7 +487,7 @@ namespace content_counter
             Logger.LoggerOn = false;
             // Cancelling only sets a flag; workers stop at their next loop check, so a page
             // already in progress still finishes.
-            this.tokenSource2.Cancel();
+            this.tokenSource.Cancel();
             GUIManager.EnableGUIForRun();
         }
 
